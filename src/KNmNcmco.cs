@@ -281,9 +281,8 @@ namespace KNmNcmcoBD
                 // login after a reconnect. The stored value is replaced even when this login
                 // fails.
                 g_data_in = p_data_in;
-                object[] p_in = (object[])p_data_in;
                 object[] p_data_out2;
-                var val = com.ProgramLogin((object[])p_in, out p_data_out2, out p_txtError);
+                var val = com.ProgramLogin((object[])p_data_in, out p_data_out2, out p_txtError);
                 p_data_out = p_data_out2;
                 return val;
             }
@@ -413,9 +412,8 @@ namespace KNmNcmcoBD
         {
             try
             {
-                object[] p_in = (object[])pArrPrograma;
                 object[] p_data_out;
-                com.BuscarPathProgramaArreglo((object[])p_in, pStParams, pStTipUsua, pStCodUsua, out p_data_out);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out p_data_out);
                 pDataOUT = p_data_out;
             }
             catch (FaultException ex)
@@ -440,9 +438,7 @@ namespace KNmNcmcoBD
         {
             try
             {
-                object[] p_in = (object[])pDataIN;
-                var val = com.GenerarRMT((object[])p_in);
-                return val;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -466,8 +462,7 @@ namespace KNmNcmcoBD
         {
             try
             {
-                object[] p_in = (object[])pDataIN;
-                com.AsignaEmpresa((object[])p_in);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -491,9 +486,8 @@ namespace KNmNcmcoBD
         {
             try
             {
-                object[] p_in = (object[])pDataIN;
                 object[] p_data_out;
-                var val = com.EjecutarSQL((object[])p_in, out p_data_out, out pStError);
+                var val = com.EjecutarSQL((object[])pDataIN, out p_data_out, out pStError);
                 pDataOUT = p_data_out;
                 return val;
             }
@@ -504,21 +498,18 @@ namespace KNmNcmcoBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                // The input is cast again here because the p_in from the try block is out of
-                // scope. Any out values already set by the failed first call are overwritten by
-                // this second call.
-                object[] p_in = (object[])pDataIN;
+                // Any out values already set by the failed first call are overwritten by this
+                // second call.
                 object[] p_data_out;
-                var val = com.EjecutarSQL((object[])p_in, out p_data_out, out pStError);
+                var val = com.EjecutarSQL((object[])pDataIN, out p_data_out, out pStError);
                 pDataOUT = p_data_out;
                 return val;
             }
             catch (System.TimeoutException)
             {
                 InicializaServer();
-                object[] p_in = (object[])pDataIN;
                 object[] p_data_out;
-                var val = com.EjecutarSQL((object[])p_in, out p_data_out, out pStError);
+                var val = com.EjecutarSQL((object[])pDataIN, out p_data_out, out pStError);
                 pDataOUT = p_data_out;
                 return val;
             }

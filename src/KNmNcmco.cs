@@ -78,9 +78,8 @@ namespace KNmNcmcoBD
                 Params = "";
             object[] Params2;
             // Any non-array value, such as a single scalar, is wrapped as element 0 because the
-            // contract only takes object[]. The DBNull test is redundant once the value is known
-            // to be an array.
-            if ((Params is object[]) && (!(Params is System.DBNull)))
+            // contract only takes object[].
+            if (Params is object[])
             {
                 Params2 = (object[])Params;
             }

@@ -91,9 +91,9 @@ namespace KNmNcmcoBD
 
             try
             {
-                object local1 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Params2, ref OwnerData);
+                var val = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Params2, ref OwnerData);
                 Params = "";
-                return local1;
+                return val;
             }
             catch (FaultException ex)
             {
@@ -102,18 +102,18 @@ namespace KNmNcmcoBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object local1 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Params2, ref OwnerData);
+                var val = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Params2, ref OwnerData);
                 Params = "";
                 // Params is reset to an empty string rather than the server's Params2, so the
                 // caller never gets the server's parameter values back after a successful call.
-                return local1;
+                return val;
             }
             catch (System.TimeoutException)
             {
                 InicializaServer();
-                object local1 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Params2, ref OwnerData);
+                var val = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Params2, ref OwnerData);
                 Params = "";
-                return local1;
+                return val;
             }
             catch (Exception ex)
             {

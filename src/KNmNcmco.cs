@@ -292,17 +292,16 @@ namespace KNmNcmcoBD
             catch (CommunicationException ex)
             {
                 // Communication failures and timeouts are reported through the out values with a
-                // return of 0 instead of an exception. Callers and InicializaServer therefore see
-                // 0, not an error.
+                // return of 1, the login failure that callers and InicializaServer test for.
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (System.TimeoutException ex)
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
@@ -527,9 +526,8 @@ namespace KNmNcmcoBD
             // run before any call that can reconnect. Otherwise both values are null when they
             // reach the wrapper.
             Set_Appserver(g_valueA, g_valueB);
-            // Only a return of 1 is treated as a login failure. When ProgramLogin itself hits a
-            // communication error or timeout it returns 0, so that failure passes as success and
-            // the retry that follows runs on the new channel anyway.
+            // Only a return of 1 is treated as a login failure. ProgramLogin also returns 1 when
+            // it hits a communication error or timeout.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);

@@ -55,6 +55,9 @@ public class KNmNcmcoTests : IDisposable
         Assert.Equal(new object[] { "ana" }, (object[])dataOut);
         Assert.Equal(1, server.ProgramLogin(new object[] { "ana", "" }, out dataOut, out error));
         Assert.Equal("Usuario o clave vacios", error);
+        host.Close();
+        Assert.Equal(1, server.ProgramLogin(new object[] { "ana", "clave" }, out dataOut, out error));
+        Assert.NotEmpty(error);
     }
 
     [Fact]

@@ -535,13 +535,15 @@ namespace KNmNcmcoBD
         }
 
         /// <summary>
-        /// The endpoint values are kept for reconnects. Each call builds a new channel and drops
-        /// the reference to the old one without closing it.
+        /// The endpoint values are kept for reconnects. Each call aborts the old channel, which
+        /// may be faulted or dead after a failure, and builds a new one.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             this.g_valueA = valueA;
             this.g_valueB = valueB;
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new ServiceWrapper<ServiceReference.IKNmNcmcoWCF>(valueA, valueB).Channel;
         }
 
